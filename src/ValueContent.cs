@@ -31,7 +31,7 @@ namespace XmlRpcProxy
 
         /// <summary>
         /// The runtime type picks the tag. Anything unmatched, including null, long, double and
-        /// string, is tagged as a string and written through ToString.
+        /// string, is tagged as a string and written through ToString, null as an empty string.
         /// </summary>
         public ValueContent(object value)
         {
@@ -77,7 +77,7 @@ namespace XmlRpcProxy
                 // null elements, so exactly one child element is written.
                 if (_valueType != ValueDataType.StringType)
                     return null;
-                return _value.ToString();
+                return _value == null ? String.Empty : _value.ToString();
             }
             set
             {
@@ -98,7 +98,7 @@ namespace XmlRpcProxy
             {
                 if (_valueType != ValueDataType.IntType)
                     return null;
-                return _value.ToString();
+                return ((int)_value).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             set { 
                 _valueType = ValueDataType.IntType;
@@ -118,7 +118,7 @@ namespace XmlRpcProxy
             {
                 if (_valueType != ValueDataType.DateTimeType)
                     return null;
-                return ((DateTime)_value).ToString("yyyyMMddTHH:mm:ss");
+                return ((DateTime)_value).ToString("yyyyMMddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             }
             set { 
                 _valueType = ValueDataType.DateTimeType; 
@@ -138,13 +138,13 @@ namespace XmlRpcProxy
             {
                 if (_valueType != ValueDataType.BooleanType)
                     return null;
-                return _value.ToString();
+                return (bool)_value ? "1" : "0";
             }
             set { 
                 _valueType = ValueDataType.BooleanType; 
-                // Accepts "true" or "false" in any case. Any other text, including digits, throws
-                // FormatException.
-                _value = Boolean.Parse(value);
+                // Accepts "1" or "0", the protocol's form, or "true" or "false" in any case. Any
+                // other text throws FormatException.
+                _value = value == "1" || (value != "0" && Boolean.Parse(value));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -41,17 +42,31 @@ namespace XmlRpcProxy.Tests
                 + "<member><name>id</name><value><int>7</int></value></member>"
                 + "<member><name>title</name><value><string>Hello</string></value></member>"
                 + "<member><name>date</name><value><dateTime.iso8601>20261214T10:30:00</dateTime.iso8601></value></member>"
-                + "<member><name>draft</name><value><boolean>true</boolean></value></member>"
+                + "<member><name>draft</name><value><boolean>1</boolean></value></member>"
                 + "<member><name>data</name><value><base64>AQID</base64></value></member>"
                 + "<member><name>tags</name><value><array><data><value><string>a</string></value>"
                 + "<value><struct><member><name>n</name><value><int>2</int></value></member></struct></value>"
                 + "</data></array></value></member>"
                 + "</struct></value></param></params></methodResponse>";
             DateTime date = new DateTime(2026, 12, 14, 10, 30, 0);
+            // A culture whose time separator and minus sign are not the protocol's.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo local = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            local.DateTimeFormat.TimeSeparator = ".";
+            local.NumberFormat.NegativeSign = "\u2212";
             using (RemoteHost remote = new RemoteHost(reply))
             {
-                object result = new BlogService(remote.Url).GetPost(42, "text", date, true, new byte[] { 1, 2, 3 },
-                    new object[] { 1, "b" }, new Dictionary<string, object> { { "k", "v" } });
+                object result;
+                CultureInfo.CurrentCulture = local;
+                try
+                {
+                    result = new BlogService(remote.Url).GetPost(-42, "text", date, true, new byte[] { 1, 2, 3 },
+                        new object[] { 1, "b" }, new Dictionary<string, object> { { "k", "v" } }, null);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
 
                 Assert.Equal("POST", remote.Request.HttpMethod);
                 Assert.Equal("text/xml", remote.Request.ContentType);
@@ -59,14 +74,16 @@ namespace XmlRpcProxy.Tests
                 Assert.Equal("blog.getPost", (string)call.Element("methodName"));
                 XElement[] values = call.Element("params").Elements("param")
                     .Select(p => p.Element("value").Elements().Single()).ToArray();
-                Assert.Equal(new[] { "int", "string", "dateTime.iso8601", "boolean", "base64", "array", "struct" },
+                Assert.Equal(new[] { "int", "string", "dateTime.iso8601", "boolean", "base64", "array", "struct", "string" },
                     values.Select(v => v.Name.LocalName));
-                Assert.Equal("42", values[0].Value);
+                Assert.Equal("-42", values[0].Value);
                 Assert.Equal("20261214T10:30:00", values[2].Value);
+                Assert.Equal("1", values[3].Value);
                 Assert.Equal("AQID", values[4].Value);
                 Assert.Equal(new[] { "int", "string" },
                     values[5].Element("data").Elements("value").Select(v => v.Elements().Single().Name.LocalName));
                 Assert.Equal("v", (string)values[6].Element("member").Element("value").Element("string"));
+                Assert.Equal("", values[7].Value);
 
                 IDictionary<string, object> post = Assert.IsAssignableFrom<IDictionary<string, object>>(result);
                 Assert.Equal(7, post["id"]);
