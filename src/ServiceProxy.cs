@@ -72,7 +72,7 @@ namespace XmlRpcProxy
             MethodCall callObject = new MethodCall(methodName, args);
 
             // prepare an XML serializer
-            XmlSerializer ser = new XmlSerializer(typeof (MethodCall));
+            XmlSerializer callSerializer = new XmlSerializer(typeof (MethodCall));
             
             // allow URL to be overridden in config
             string url = ConfigurationManager.AppSettings["BaseUrl"];
@@ -98,7 +98,7 @@ namespace XmlRpcProxy
             {
                 // The body is written straight into the request stream. Disposing the stream must
                 // finish before GetResponse is called.
-                ser.Serialize(requestStream, callObject);
+                callSerializer.Serialize(requestStream, callObject);
             }
 
             // Error HTTP statuses throw WebException here, so transport failures never reach the
@@ -108,10 +108,10 @@ namespace XmlRpcProxy
 
             //  read response envelope
             {
-                XmlSerializer ser2 = new XmlSerializer(typeof (MethodResponse));
+                XmlSerializer responseSerializer = new XmlSerializer(typeof (MethodResponse));
                 using (Stream respStream = response.GetResponseStream())
                 {
-                    responseEnvelope = (MethodResponse) ser2.Deserialize(respStream);
+                    responseEnvelope = (MethodResponse) responseSerializer.Deserialize(respStream);
                 }
 
                 // The fault value must be a struct with an int faultCode and a string faultString.
@@ -120,8 +120,8 @@ namespace XmlRpcProxy
                 if (responseEnvelope.Fault != null)
                 {
                     // fault message
-                    var fc = (System.Collections.Generic.IDictionary<string, object>)responseEnvelope.Fault.Value.Value;
-                    throw new FaultException((int) fc["faultCode"], (string) fc["faultString"]);
+                    var faultStruct = (System.Collections.Generic.IDictionary<string, object>)responseEnvelope.Fault.Value.Value;
+                    throw new FaultException((int) faultStruct["faultCode"], (string) faultStruct["faultString"]);
                 } else
                 {
                     // extract return value
