@@ -103,7 +103,7 @@ namespace XmlRpcProxy
 
             // Error HTTP statuses throw WebException here, so transport failures never reach the
             // fault handling below.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            WebResponse response = request.GetResponse();
             MethodResponse responseEnvelope = null;
 
             //  read response envelope

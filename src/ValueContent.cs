@@ -218,11 +218,9 @@ namespace XmlRpcProxy
                 switch (_valueType)
                 {
                     case ValueDataType.ArrayType:
-                        ArrayContent arrayContent = (ArrayContent)_value;
-                        return arrayContent.Value;
+                        return ((ArrayContent)_value).Value;
                     case ValueDataType.StructType:
-                        StructContent structContent = (StructContent)_value;
-                        return structContent.Value;
+                        return ((StructContent)_value).Value;
                     default:
                         return _value;
                 }
