@@ -10,7 +10,7 @@ namespace XmlRpcProxy
         private ValueContent _value;
         
         /// <summary>
-        /// Value of an exception, contains the exception desctiption.
+        /// Value of an exception, contains the exception description.
         /// </summary>
         [XmlElement("value")]
         public ValueContent Value
